@@ -130,7 +130,7 @@ namespace Common.Infrastructure.Logics.Loggers
     {
         public static void Warning(string message) => Console.Error.WriteLine("Warning: " + message);
 
-        public static void Warning(Exception exception) => Warning(exception.ToString());
+        public static void Warning(Exception exception) => Warning(exception.Message);
 
         public static void Error(string message) => Console.Error.WriteLine("Error: " + message);
     }
