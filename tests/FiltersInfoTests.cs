@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
 using Common.Core.DataModels;
 using Common.Core.DTO;
 using Common.Core.Enums;
@@ -10,6 +12,8 @@ using Luminar4.Core.Filters;
 using Luminar4.Core.Filters.LogicalOperation;
 using Luminar4.Core.Providers;
 using MiplWrapper;
+using PListNet;
+using PListNet.Nodes;
 using Xunit;
 
 namespace Luminar4.Core.Tests
@@ -66,6 +70,21 @@ namespace Luminar4.Core.Tests
             var presets = (Dictionary<string, Dictionary<string, double?>>)blackAndWhiteData["Presets"];
             Assert.Equal(new[] { "Soft", "1" }, presets.Keys);
             Assert.Equal(0.5, presets["1"]["Luminance"]);
+        }
+
+        [Fact]
+        public void DiscreteParameterWithMultiplier_RoundTrips_AndUnknownSublayerIsDropped()
+        {
+            const string plist = "<plist version=\"1.0\"><dict><key>AdjustmentLayers</key><dict><key>HDR</key><dict>"
+                + "<key>Identifier</key><string>HDR</string><key>Effects</key><array><dict><key>Identifier</key><string>ToneEffect</string>"
+                + "<key>Parameters</key><dict><key>EffectType</key><dict><key>NumberMultiplier</key><integer>2</integer></dict></dict></dict></array>"
+                + "<key>Sublayers</key><array><dict><key>Identifier</key><string>Unknown</string></dict></array></dict></dict></dict></plist>";
+            var root = (DictionaryNode)PList.Load(new MemoryStream(Encoding.UTF8.GetBytes(plist)));
+
+            AdjustmentLayerInfo hdr = Assert.Single(new EffectsInfoParser(new FilterOrderParser(), new EffectParameterFactory()).GetCategoriesInfo(root, out _));
+            Assert.Empty(hdr.Sublayers);
+            EffectDTO mode = Effect(hdr.Effects, "EffectType");
+            Assert.Equal(3.0, mode.ConverterToModel(mode.ConverterToMipl(new EffectDTO { Value = 3 }), mode));
         }
 
         [Fact]

@@ -317,7 +317,7 @@ namespace Luminar4.Core.Filters
 
             effect.ConverterToMipl = (IEffectDTO effectDTO) =>
             {
-                return (float)(effectDTO.Value * multiplier * coefDiscreteValues);
+                return (float)(effectDTO.Value / multiplier * coefDiscreteValues);
             };
             effect.ConverterToModel = (float miplValue, IEffectDTO effectDTO) =>
             {

@@ -84,6 +84,7 @@ namespace Luminar4.Core.Filters
 			ArrayNode subLayers = layerNode.GetValue<ArrayNode>("Sublayers");
 
 			return subLayers?.Select(GetAdjustmentLayer)
+							.Where(x => x != null)
 							.ToList();
 		}
 
