@@ -27,7 +27,7 @@ namespace Luminar4.Core.Filters
         private readonly string _historyCheckboxCheckedText = "Yes".Translate();
         private readonly string _historyCheckboxUncheckedText = "No".Translate();
         private const string HistoryValueFormat = "+0;-0;0";
-        private const string HistoryValueFormatExplosure = "+0.##;-0.##;0";
+        private const string HistoryValueFormatExposure = "+0.##;-0.##;0";
 
         public List<IEffectDTO> EffectDTOList { get; private set; }
         public List<EffectsGroup> EffectsGroups { get; } = new List<EffectsGroup>();
@@ -380,7 +380,7 @@ namespace Luminar4.Core.Filters
             else
             {
                 var format = effect.Name == Constants.PlistConstants.Exposure
-                    ? HistoryValueFormatExplosure
+                    ? HistoryValueFormatExposure
                     : HistoryValueFormat;
 
                 effect.GetHistoryValue = (value) => value.ToString(format, CultureInfo.CurrentCulture);
@@ -570,7 +570,7 @@ namespace Luminar4.Core.Filters
                 presetName = (string.IsNullOrEmpty(presetName) ? counter.ToString() : presetName);
                 if (!presets.ContainsKey(presetName))
                 {
-                    var presetPararmetrs = new Dictionary<string, double?>();
+                    var presetParameters = new Dictionary<string, double?>();
                     DictionaryNode paramsNode = PListParseHelper.GetDictionaryNode(preset, Constants.PlistConstants.Parameters);
                     if (paramsNode != null)
                     {
@@ -580,12 +580,12 @@ namespace Luminar4.Core.Filters
                             if (currentParamNode != null)
                             {
                                 double? val = PListParseHelper.GetValue(currentParamNode, "Value");
-                                presetPararmetrs.Add(param.Key, val);
+                                presetParameters.Add(param.Key, val);
                             }
                         }
                     }
 
-                    presets.Add(presetName, presetPararmetrs);
+                    presets.Add(presetName, presetParameters);
                     counter++;
                 }
             }

@@ -121,8 +121,8 @@ namespace Luminar4.Core.Migration
                     return new MigrationResult(MigrationStatus.CatalogIsMissing);
                 }
 
-                int migrationState = _dbManager.GetDBMajorVersion(oldPath);
-                switch (migrationState)
+                int dbMajorVersion = _dbManager.GetDBMajorVersion(oldPath);
+                switch (dbMajorVersion)
                 {
                     case OldMajorVersion:
                     {
