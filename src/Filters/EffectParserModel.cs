@@ -579,7 +579,7 @@ namespace Luminar4.Core.Filters
                             DictionaryNode currentParamNode = param.Value as DictionaryNode;
                             if (currentParamNode != null)
                             {
-                                double? val = PListParseHelper.GetValue(currentParamNode, "Value");
+                                double? val = PListParseHelper.GetValue(currentParamNode, Constants.PlistConstants.Value);
                                 presetParameters.Add(param.Key, val);
                             }
                         }

@@ -16,11 +16,10 @@ namespace Luminar4.Core.Filters
 
 		private string[] LoadOrderList()
 		{
-			using MemoryStream adjustmentLayersStream = new MemoryStream(Resources.MPDefaultEffectsOrder);
-			ArrayNode          nodes                  = PList.Load(adjustmentLayersStream) as ArrayNode;
-			string[]           orderList              = nodes.Select(GetStringFromPNode).ToArray();
+			using MemoryStream effectsOrderStream = new MemoryStream(Resources.MPDefaultEffectsOrder);
+			ArrayNode          nodes              = PList.Load(effectsOrderStream) as ArrayNode;
 
-			return orderList;
+			return nodes.Select(GetStringFromPNode).ToArray();
 		}
 
 		private string GetStringFromPNode(PNode arg)

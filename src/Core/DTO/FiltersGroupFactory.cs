@@ -7,7 +7,7 @@ namespace Luminar4.Core.DTO
     {
         public IFiltersGroupDTO CreateFiltersGroupDTO(uint id)
         {
-            return (IFiltersGroupDTO)(T)Activator.CreateInstance(typeof(T), id);
+            return (IFiltersGroupDTO)Activator.CreateInstance(typeof(T), id);
         }
 
         public IFiltersGroupDTO CreateFiltersGroupDTO(uint id, string name)
@@ -19,7 +19,7 @@ namespace Luminar4.Core.DTO
 
         public IFiltersGroupDTO CreateFiltersGroupDTO()
         {
-            return (IFiltersGroupDTO) Activator.CreateInstance<T>();
+            return Activator.CreateInstance<T>();
         }
     }
 }

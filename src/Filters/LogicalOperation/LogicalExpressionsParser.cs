@@ -17,11 +17,10 @@ namespace Luminar4.Core.Filters.LogicalOperation
 
             plistCondition = PreparePlistCondition(plistCondition);
 
-            string newPlistCondition = _regex.Replace(plistCondition, "ParamName == \"$1\")")
-                                             .Replace(".value = ", " && (Value == ")
-                                             .Replace(".value != ", " && (Value != ")
-                                             .Replace("&amp;", "&");
-            return newPlistCondition;
+            return _regex.Replace(plistCondition, "ParamName == \"$1\")")
+                         .Replace(".value = ", " && (Value == ")
+                         .Replace(".value != ", " && (Value != ")
+                         .Replace("&amp;", "&");
         }
 
         public static string ParseToDictionaryExpression(string plistCondition)
@@ -31,10 +30,9 @@ namespace Luminar4.Core.Filters.LogicalOperation
 
             plistCondition = PreparePlistCondition(plistCondition);
 
-            string newPlistCondition = _regex.Replace(plistCondition, "it[\"$1\"] != null && it[\"$1\"]")
-			                                 .Replace(".value", ".Value")
-											 .Replace("&amp;", "&");
-            return newPlistCondition;
+            return _regex.Replace(plistCondition, "it[\"$1\"] != null && it[\"$1\"]")
+                         .Replace(".value", ".Value")
+                         .Replace("&amp;", "&");
         }
 
         public static ICollection<string> ParseDependencies(string plistCondition)
@@ -44,11 +42,9 @@ namespace Luminar4.Core.Filters.LogicalOperation
 
             plistCondition = PreparePlistCondition(plistCondition);
 
-            var dependalenceIdentifiers = _regex.Matches(plistCondition)
-                                                .Select(match => match.Value)
-                                                .ToHashSet();
-
-            return dependalenceIdentifiers;
+            return _regex.Matches(plistCondition)
+                         .Select(match => match.Value)
+                         .ToHashSet();
         }
 
         private static string PreparePlistCondition(string plistCondition)
